@@ -302,7 +302,7 @@ public class CreatureSlots : MonoBehaviourPun
             {
                 case 9:
                     //Duplicator
-                    if (GameManager.Instance.PlayerTurn == PlayerTurn.Master)
+                    if (GameManager.Instance.PlayerTurn == PlayerTurn.MasterTurn)
                     {
                         GameManager.Instance.RemoveCardFromOtherDeck(OpposingSlots.Creatures[slot].ID);
                     }
@@ -332,7 +332,7 @@ public class CreatureSlots : MonoBehaviourPun
             {
                 case 9:
                     //Duplicator
-                    if (GameManager.Instance.PlayerTurn == PlayerTurn.Master)
+                    if (GameManager.Instance.PlayerTurn == PlayerTurn.MasterTurn)
                     {
                         GameManager.Instance.RemoveCardFromMasterDeck(Creatures[slot].ID);
                     }
