@@ -1,5 +1,5 @@
 // The player's typed commands, turned into what the mouse and keyboard would do, one frame at a
-// time: `type NAME TEXT`, `click NAME`, `drag FROM TO`. A command waits for the one before it.
+// time: `type NAME TEXT` (no TEXT empties the field), `click NAME`, `drag FROM TO`. A command waits for the one before it.
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -29,15 +29,16 @@ public static class Commands
         PlayerLoop.RunFrame(deltaTime);
     }
 
+    /// <summary>No command is under way or waiting.</summary>
     public static bool Idle => mouse.Count == 0 && waiting.Count == 0;
 
     static void Start(string line)
     {
         var words = line.Trim().Split(' ', 3, System.StringSplitOptions.RemoveEmptyEntries);
-        if (words.Length == 3 && words[0] == "type" && Find(words[1]) is GameObject field && field.GetComponent<TMP_InputField>() is TMP_InputField input)
+        if (words.Length >= 2 && words[0] == "type" && Find(words[1]) is GameObject field && field.GetComponent<TMP_InputField>() is TMP_InputField input)
         {
-            input.text = words[2];
-            input.onEndEdit.Invoke(words[2]);
+            input.text = words.Length == 3 ? words[2] : "";
+            input.onEndEdit.Invoke(input.text);
         }
         else if (words.Length == 2 && words[0] == "click" && Find(words[1]) is GameObject target)
         {

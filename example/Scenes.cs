@@ -138,6 +138,7 @@ public static class Scenes
         display.HealthTextBackground = Image("HealthBackground", card, 45, -65, 24, 24);
         display.HealthText = Text("Health", card.transform, 45, -65, "");
         display.CardBack = Image("CardBack", card, 0, 0, 120, 160);
+        display.CardBack.enabled = hidden;
         return display;
     }
 

@@ -25,12 +25,18 @@ sealed class Server : IDisposable
     /// <summary>Starts the server stand-in on a free port and points PHOTON_SERVER at it.</summary>
     public Server()
     {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        Environment.SetEnvironmentVariable("PHOTON_SERVER", probe.LocalEndpoint.ToString());
-        probe.Stop();
+        Environment.SetEnvironmentVariable("PHOTON_SERVER", FreeAddress());
         process = Process.Start(new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "PhotonServer.dll")) { RedirectStandardOutput = true });
         process.StandardOutput.ReadLine();
+    }
+
+    public static string FreeAddress()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var address = probe.LocalEndpoint.ToString();
+        probe.Stop();
+        return address;
     }
 
     public void Dispose()
@@ -72,7 +78,8 @@ sealed class Client
     public bool Idle => (bool)Type("Commands").GetProperty("Idle").GetValue(null);
     public string Screen => (string)Call("Screen", "Render");
     public dynamic Manager => Type("GameManager").GetField("Instance").GetValue(null);
-    public object Enum(string type, string value) => System.Enum.Parse(Type(type), value);
+    public object Static(string type, string property) => Type(type).GetProperty(property).GetValue(null);
+    public dynamic Enum(string type, string value) => System.Enum.Parse(Type(type), value);
 }
 
 static class Play
@@ -130,5 +137,33 @@ static class Play
     {
         mover.Manager.LowerHand.SetCard(id, index);
         mover.Manager.photonView.RPC("AddCardToCurrentPlayerDeck", mover.Enum("Photon.Pun.RpcTarget", "All"), id);
+    }
+
+    /// <summary>Places a creature in that player's own row, on both screens, as playing it would.</summary>
+    public static void Place(Client owner, int id, int slot)
+    {
+        owner.Manager.LowerCreatureSlots.PlaceCreature(id, slot);
+        owner.Manager.UpperCreatureSlots.photonView.RPC("PlaceCreature", owner.Enum("Photon.Pun.RpcTarget", "Others"), id, slot);
+    }
+}
+
+/// <summary>The game room built in the tests' own process, with no connection: the local player is not the master.</summary>
+static class Board
+{
+    public static GameManager Load()
+    {
+        Scenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene("GameRoom");
+        Commands.Frame(0.05f);
+        var game = GameManager.Instance;
+        game.PlayerTurn = PlayerTurn.OtherTurn;
+        game.GameState = GameState.PlayerTurn;
+        return game;
+    }
+
+    /// <summary>Runs frames for that many seconds of game time, and until the commands are done.</summary>
+    public static void Run(float seconds = 0)
+    {
+        for (int i = 0; i < seconds / 0.05f || !Commands.Idle; i++) Commands.Frame(0.05f);
     }
 }

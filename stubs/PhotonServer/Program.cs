@@ -59,6 +59,8 @@ class Program
 
     static void Handle(Peer peer, object[] m)
     {
+        // What a player sent for a room it has just left is dropped.
+        if (peer.Room == null && (string)m[0] != "join-random" && (string)m[0] != "create") return;
         switch ((string)m[0])
         {
             case "join-random":
