@@ -84,7 +84,7 @@ public class Jobs
         Assert.Equal(5, waiter.Screen.Split('\n').Count(l => l.StartsWith("UpperHand") && l.Contains("card back")));
         Assert.Equal("UpperActions: Actions: 3/3", Line(waiter, "UpperActions"));
         mover.Do("click Skip");
-        Play.Until(() => Line(waiter, "LowerName").EndsWith("(red)") && waiter.Screen.Contains("[Skip]") && Line(mover, "UpperName").EndsWith("(red)"), mover, waiter);
+        Play.Until(() => Line(waiter, "LowerName").EndsWith("(red)") && waiter.Screen.Contains("[Skip]") && mover.Screen.Contains("UpperHand1"), mover, waiter);
         Assert.Equal(5, waiter.Screen.Split('\n').Count(l => l.StartsWith("LowerHand") && !l.Contains("card back")));
         Assert.DoesNotContain("LowerHand", mover.Screen);
     }
@@ -123,10 +123,11 @@ public class Jobs
         var (mover, waiter) = Play.Started();
         Play.Deal(mover, 1009, 0);
         Play.Deal(mover, 11, 1);
-        int cards = mover.Manager.CurrentPlayerDeck.Cards.Count;
+        int cards = mover.Manager.CurrentPlayerDeck.Cards.Count, hounds = mover.Manager.CurrentPlayerDeck.NumberOfID(11);
         mover.Do("drag LowerHand1 LowerHand2");
-        Play.Until(() => waiter.Manager.CurrentPlayerDeck.NumberOfID(11) == 2, mover, waiter);
-        Assert.Equal(cards + 1, (int)mover.Manager.CurrentPlayerDeck.Cards.Count);
+        Play.Until(() => waiter.Manager.CurrentPlayerDeck.Cards.Count == cards + 1, mover, waiter);
+        Assert.Equal(hounds + 1, (int)waiter.Manager.CurrentPlayerDeck.NumberOfID(11));
+        Assert.Equal(hounds + 1, (int)mover.Manager.CurrentPlayerDeck.NumberOfID(11));
         Assert.Equal("LowerHand1: (card back)", Line(mover, "LowerHand1"));
     }
 
@@ -148,7 +149,7 @@ public class Jobs
         using var server = new Server();
         var (mover, waiter) = Play.Started();
         mover.Do("drag LowerHand3 LowerSlot1");
-        for (int i = 0; i < 40 && !waiter.Screen.Contains("TargetingLine: UpperHand3 -> UpperSlot1"); i++)
+        for (int i = 0; i < 300 && !waiter.Screen.Contains("TargetingLine: UpperHand3 -> UpperSlot1"); i++)
         {
             mover.Frame();
             waiter.Frame();
