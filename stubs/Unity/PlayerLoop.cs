@@ -77,7 +77,14 @@ namespace UnityEngine
             switch (co.wait)
             {
                 case WaitForSeconds _: return Time.time >= co.resumeAt;
-                case WaitUntil w: return w.predicate();
+                case WaitUntil w:
+                    try { return w.predicate(); }
+                    catch (Exception e)
+                    {
+                        co.done = true;
+                        Debug.LogException(e);
+                        return false;
+                    }
                 default: return true;
             }
         }
@@ -105,6 +112,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             foreach (var mb in behaviours) mb.destroyed = true;
+            foreach (var co in coroutines) co.done = true;
             behaviours = new List<MonoBehaviour>();
             coroutines = new List<Coroutine>();
         }
