@@ -77,6 +77,7 @@ sealed class Client
     public void Frame() => Call("Commands", "Frame", 0.05f);
     public bool Idle => (bool)Type("Commands").GetProperty("Idle").GetValue(null);
     public string Screen => (string)Call("Screen", "Render");
+    public string Line(string name) => Screen.Split('\n').FirstOrDefault(l => l.StartsWith(name + ":"));
     public dynamic Manager => Type("GameManager").GetField("Instance").GetValue(null);
     public object Static(string type, string property) => Type(type).GetProperty(property).GetValue(null);
     public dynamic Enum(string type, string value) => System.Enum.Parse(Type(type), value);
@@ -122,14 +123,24 @@ static class Play
     public static (Client mover, Client waiter) Started()
     {
         var (ann, ben) = Match();
-        for (int pick = 1; pick <= 10; pick++)
-        {
-            var picker = ann.Manager.MyTurn ? ann : ben;
-            picker.Do("click Pick" + (pick % 2 + 1));
-            Until(() => ann.Manager.CardSelectionUI.DraftProgress == pick && ben.Manager.CardSelectionUI.DraftProgress == pick, ann, ben);
-        }
+        for (int pick = 1; pick <= 10; pick++) Pick(ann, ben, pick);
         Until(() => ann.Screen.Contains("Actions: 3/3") && ben.Screen.Contains("Actions: 3/3"), ann, ben);
         return ann.Manager.MyTurn ? (ann, ben) : (ben, ann);
+    }
+
+    /// <summary>
+    /// Once both show the same offer, the player on turn clicks a card still face up (the second
+    /// of a round takes Pick1, the first Pick2), and both count the pick.
+    /// </summary>
+    public static (Client picker, Client other, string card, string title) Pick(Client ann, Client ben, int pick)
+    {
+        var picker = ann.Manager.MyTurn ? ann : ben;
+        string card = "Pick" + (pick % 2 + 1);
+        Until(() => Enumerable.Range(1, 3).All(i => ann.Line("Pick" + i) == ben.Line("Pick" + i)) && !picker.Line(card).Contains("card back"), ann, ben);
+        string title = picker.Line(card).Substring(7).Split(" - ")[0];
+        picker.Do("click " + card);
+        Until(() => ann.Manager.CardSelectionUI.DraftProgress == pick && ben.Manager.CardSelectionUI.DraftProgress == pick, ann, ben);
+        return (picker, picker == ann ? ben : ann, card, title);
     }
 
     /// <summary>Puts that card into the hand slot of the player on turn, as the draw would.</summary>
@@ -139,11 +150,12 @@ static class Play
         mover.Manager.photonView.RPC("AddCardToCurrentPlayerDeck", mover.Enum("Photon.Pun.RpcTarget", "All"), id);
     }
 
-    /// <summary>Places a creature in that player's own row, on both screens, as playing it would.</summary>
-    public static void Place(Client owner, int id, int slot)
+    /// <summary>Places a creature in that player's own row as playing it would, and waits until the other sees it.</summary>
+    public static void Place(Client owner, Client other, int id, int slot)
     {
         owner.Manager.LowerCreatureSlots.PlaceCreature(id, slot);
         owner.Manager.UpperCreatureSlots.photonView.RPC("PlaceCreature", owner.Enum("Photon.Pun.RpcTarget", "Others"), id, slot);
+        Until(() => other.Manager.UpperCreatureSlots.Creatures[slot].ID == id, owner, other);
     }
 }
 

@@ -4,8 +4,6 @@ using Xunit;
 
 public class Jobs
 {
-    static string Line(Client c, string name) => c.Screen.Split('\n').First(l => l.StartsWith(name + ":"));
-
     [Fact]
     public void PlayerNameIsSavedAndEmptyNameRefused()
     {
@@ -42,11 +40,11 @@ public class Jobs
         using var server = new Server();
         var (ann, ben) = Play.Match();
         bool annFirst = ann.Screen.Contains("LowerName: Ann (red)");
-        Assert.Equal(annFirst ? "UpperName: Ann (red)" : "UpperName: Ann", Line(ben, "UpperName"));
-        Assert.Equal(annFirst ? "UpperName: Ben" : "UpperName: Ben (red)", Line(ann, "UpperName"));
-        Assert.Equal("LowerActions: Draft Round 1", Line(ann, "LowerActions"));
-        Assert.Equal("UpperActions: Draft Round 1", Line(ben, "UpperActions"));
-        Assert.Equal(Line(ann, "Pick3"), Line(ben, "Pick3"));
+        Assert.Equal(annFirst ? "UpperName: Ann (red)" : "UpperName: Ann", ben.Line("UpperName"));
+        Assert.Equal(annFirst ? "UpperName: Ben" : "UpperName: Ben (red)", ann.Line("UpperName"));
+        Assert.Equal("LowerActions: Draft Round 1", ann.Line("LowerActions"));
+        Assert.Equal("UpperActions: Draft Round 1", ben.Line("UpperActions"));
+        Assert.Equal(ann.Line("Pick3"), ben.Line("Pick3"));
     }
 
     [Fact]
@@ -56,18 +54,14 @@ public class Jobs
         var (ann, ben) = Play.Match();
         for (int pick = 1; pick <= 10; pick++)
         {
-            var picker = ann.Manager.MyTurn ? ann : ben;
-            var other = picker == ann ? ben : ann;
-            string card = "Pick" + (pick % 2 + 1), title = Line(picker, card).Substring(7).Split(" - ")[0];
-            picker.Do("click " + card);
-            Play.Until(() => ann.Manager.CardSelectionUI.DraftProgress == pick && ben.Manager.CardSelectionUI.DraftProgress == pick, ann, ben);
+            var (picker, other, card, title) = Play.Pick(ann, ben, pick);
             if (pick % 2 == 1)
             {
-                Assert.Equal(card + ": (card back)", Line(other, card));
-                Assert.StartsWith("LowerHand" + (pick / 2 + 1) + ": " + title, Line(picker, "LowerHand" + (pick / 2 + 1)));
-                Assert.StartsWith("UpperHand" + (pick / 2 + 1) + ": " + title, Line(other, "UpperHand" + (pick / 2 + 1)));
+                Assert.Equal(card + ": (card back)", other.Line(card));
+                Assert.StartsWith("LowerHand" + (pick / 2 + 1) + ": " + title, picker.Line("LowerHand" + (pick / 2 + 1)));
+                Assert.StartsWith("UpperHand" + (pick / 2 + 1) + ": " + title, other.Line("UpperHand" + (pick / 2 + 1)));
             }
-            else if (pick < 10) Assert.Equal("UpperActions: Draft Round " + (pick / 2 + 1), Line(ben, "UpperActions"));
+            else if (pick < 10) Assert.Equal("UpperActions: Draft Round " + (pick / 2 + 1), ben.Line("UpperActions"));
         }
         Play.Until(() => ann.Screen.Contains("Starting Game...") && !ann.Screen.Contains("Pick1"), ann);
         Assert.Equal(5, (int)ben.Manager.MasterDeck.Cards.Count);
@@ -82,9 +76,9 @@ public class Jobs
         var (mover, waiter) = Play.Started();
         Assert.Equal(5, mover.Screen.Split('\n').Count(l => l.StartsWith("LowerHand") && !l.Contains("card back")));
         Assert.Equal(5, waiter.Screen.Split('\n').Count(l => l.StartsWith("UpperHand") && l.Contains("card back")));
-        Assert.Equal("UpperActions: Actions: 3/3", Line(waiter, "UpperActions"));
+        Assert.Equal("UpperActions: Actions: 3/3", waiter.Line("UpperActions"));
         mover.Do("click Skip");
-        Play.Until(() => Line(waiter, "LowerName").EndsWith("(red)") && waiter.Screen.Contains("[Skip]") && mover.Screen.Contains("UpperHand1"), mover, waiter);
+        Play.Until(() => waiter.Line("LowerName").EndsWith("(red)") && waiter.Screen.Contains("[Skip]") && mover.Screen.Contains("UpperHand1"), mover, waiter);
         Assert.Equal(5, waiter.Screen.Split('\n').Count(l => l.StartsWith("LowerHand") && !l.Contains("card back")));
         Assert.DoesNotContain("LowerHand", mover.Screen);
     }
@@ -96,10 +90,9 @@ public class Jobs
         var (mover, waiter) = Play.Started();
         Play.Deal(mover, 4);
         mover.Do("drag LowerHand1 LowerSlot2");
-        Play.Until(() => waiter.Screen.Contains("UpperSlot2: Corpser 1/3"), mover, waiter);
-        Assert.StartsWith("LowerSlot2: Corpser 1/3", Line(mover, "LowerSlot2"));
-        Assert.Equal("LowerHand1: (card back)", Line(mover, "LowerHand1"));
-        Assert.Equal("UpperActions: Actions: 2/3", Line(waiter, "UpperActions"));
+        Play.Until(() => waiter.Screen.Contains("UpperSlot2: Corpser 1/3") && waiter.Screen.Contains("UpperActions: Actions: 2/3"), mover, waiter);
+        Assert.StartsWith("LowerSlot2: Corpser 1/3", mover.Line("LowerSlot2"));
+        Assert.Equal("LowerHand1: (card back)", mover.Line("LowerHand1"));
     }
 
     [Fact]
@@ -107,13 +100,12 @@ public class Jobs
     {
         using var server = new Server();
         var (mover, waiter) = Play.Started();
-        Play.Place(waiter, 4, 0);
+        Play.Place(waiter, mover, 4, 0);
         Play.Deal(mover, 1001);
         mover.Do("drag LowerHand1 UpperSlot1");
-        Play.Until(() => !waiter.Screen.Contains("BigCard") && !mover.Screen.Contains("BigCard"), mover, waiter);
-        Assert.Equal("LowerSlot1: (card back)", Line(waiter, "LowerSlot1"));
-        Assert.Equal("UpperSlot1: (card back)", Line(mover, "UpperSlot1"));
-        Assert.Equal(0, (int)waiter.Manager.LowerCreatureSlots.Creatures[0].ID);
+        Play.Until(() => waiter.Manager.LowerCreatureSlots.KilledCreatureIDs[0] == 4 && mover.Manager.UpperCreatureSlots.KilledCreatureIDs[0] == 4, mover, waiter);
+        Assert.Equal("LowerSlot1: (card back)", waiter.Line("LowerSlot1"));
+        Assert.Equal("UpperSlot1: (card back)", mover.Line("UpperSlot1"));
     }
 
     [Fact]
@@ -128,7 +120,7 @@ public class Jobs
         Play.Until(() => waiter.Manager.CurrentPlayerDeck.Cards.Count == cards + 1, mover, waiter);
         Assert.Equal(hounds + 1, (int)waiter.Manager.CurrentPlayerDeck.NumberOfID(11));
         Assert.Equal(hounds + 1, (int)mover.Manager.CurrentPlayerDeck.NumberOfID(11));
-        Assert.Equal("LowerHand1: (card back)", Line(mover, "LowerHand1"));
+        Assert.Equal("LowerHand1: (card back)", mover.Line("LowerHand1"));
     }
 
     [Fact]
@@ -139,8 +131,8 @@ public class Jobs
         Play.Deal(mover, 1000);
         mover.Do("drag LowerHand1 LowerHand1");
         Play.Until(() => waiter.Screen.Contains("UpperHealth: Health: 35"), mover, waiter);
-        Assert.Equal("LowerHealth: Health: 35", Line(mover, "LowerHealth"));
-        Assert.Equal("LowerActions: Actions: 2/3", Line(mover, "LowerActions"));
+        Assert.Equal("LowerHealth: Health: 35", mover.Line("LowerHealth"));
+        Assert.Equal("LowerActions: Actions: 2/3", mover.Line("LowerActions"));
     }
 
     [Fact]
@@ -149,14 +141,16 @@ public class Jobs
         using var server = new Server();
         var (mover, waiter) = Play.Started();
         mover.Do("drag LowerHand3 LowerSlot1");
-        for (int i = 0; i < 300 && !waiter.Screen.Contains("TargetingLine: UpperHand3 -> UpperSlot1"); i++)
+        bool moverSaw = false, waiterSaw = false;
+        for (int i = 0; i < 300 && !(moverSaw && waiterSaw); i++)
         {
             mover.Frame();
             waiter.Frame();
             Thread.Sleep(2);
+            moverSaw |= mover.Screen.Contains("TargetingLine: LowerHand3 -> LowerSlot1");
+            waiterSaw |= waiter.Screen.Contains("TargetingLine: UpperHand3 -> UpperSlot1");
         }
-        Assert.Contains("TargetingLine: LowerHand3 -> LowerSlot1", mover.Screen);
-        Assert.Contains("TargetingLine: UpperHand3 -> UpperSlot1", waiter.Screen);
+        Assert.True(moverSaw && waiterSaw);
         Play.Until(() => !waiter.Screen.Contains("TargetingLine"), mover, waiter);
     }
 
@@ -165,11 +159,11 @@ public class Jobs
     {
         using var server = new Server();
         var (mover, waiter) = Play.Started();
-        Play.Place(mover, 11, 1);
+        Play.Place(mover, waiter, 11, 1);
         mover.Do("click Skip");
-        Play.Until(() => Line(waiter, "LowerName").EndsWith("(red)") && waiter.Screen.Contains("LowerActions: Actions: 3/3"), mover, waiter);
-        Assert.Equal("LowerHealth: Health: 28", Line(waiter, "LowerHealth"));
-        Assert.Equal("UpperHealth: Health: 28", Line(mover, "UpperHealth"));
+        Play.Until(() => waiter.Line("LowerName").EndsWith("(red)") && waiter.Screen.Contains("LowerActions: Actions: 3/3"), mover, waiter);
+        Assert.Equal("LowerHealth: Health: 28", waiter.Line("LowerHealth"));
+        Play.Until(() => mover.Screen.Contains("UpperHealth: Health: 28"), mover, waiter);
     }
 
     [Fact]
@@ -177,16 +171,16 @@ public class Jobs
     {
         using var server = new Server();
         var (mover, waiter) = Play.Started();
-        Play.Place(mover, 13, 0);
-        Play.Place(waiter, 4, 0);
+        Play.Place(mover, waiter, 13, 0);
+        Play.Place(waiter, mover, 4, 0);
         int cards = mover.Manager.MyDeck.Cards.Count;
         mover.Do("click Skip");
         Play.Until(() => mover.Screen.Contains("[SkipSelection]") && waiter.Screen.Contains("UpperActions: Waiting for card selection"), mover, waiter);
         Play.For(1, mover, waiter);
-        Assert.Equal("UpperActions: Waiting for card selection", Line(waiter, "UpperActions"));
+        Assert.Equal("UpperActions: Waiting for card selection", waiter.Line("UpperActions"));
         Assert.DoesNotContain("Pick1", waiter.Screen);
         mover.Do("click Pick2");
-        Play.Until(() => Line(waiter, "LowerName").EndsWith("(red)") && waiter.Screen.Contains("Actions: 3/3"), mover, waiter);
+        Play.Until(() => waiter.Line("LowerName").EndsWith("(red)") && waiter.Screen.Contains("Actions: 3/3"), mover, waiter);
         Assert.Equal(cards + 1, (int)waiter.Manager.OpponentDeck.Cards.Count);
         Assert.Equal(cards + 1, (int)mover.Manager.MyDeck.Cards.Count);
     }
@@ -197,7 +191,8 @@ public class Jobs
         using var server = new Server();
         var (mover, waiter) = Play.Started();
         waiter.Manager.photonView.RPC((bool)mover.Static("Photon.Pun.PhotonNetwork", "IsMasterClient") ? "ChangeOtherHealth" : "ChangeMasterHealth", waiter.Enum("Photon.Pun.RpcTarget", "All"), -28);
-        Play.Place(mover, 11, 0);
+        Play.Place(mover, waiter, 11, 0);
+        Play.Until(() => mover.Screen.Contains("UpperHealth: Health: 2\n"), mover, waiter);
         mover.Do("click Skip");
         string winner = mover.Static("Photon.Pun.PhotonNetwork", "NickName") + " Wins!";
         Play.Until(() => waiter.Screen.Contains("UpperActions: " + winner) && mover.Screen.Contains("LowerActions: " + winner), mover, waiter);
@@ -222,9 +217,9 @@ public class Jobs
         var (mover, waiter) = Play.Started();
         Play.Deal(mover, 1000);
         mover.Do("drag LowerHand1 LowerHand1", "click Skip");
-        Play.Until(() => waiter.Screen.Contains("BigCard: Second Wind"), mover, waiter);
-        Assert.Contains("BigCard: Second Wind", mover.Screen);
+        Play.Until(() => mover.Screen.Contains("BigCard: Second Wind"), mover, waiter);
         Assert.Equal("PlayerTurn", mover.Manager.GameState.ToString());
+        Play.Until(() => waiter.Screen.Contains("BigCard: Second Wind"), mover, waiter);
         Play.Until(() => !mover.Screen.Contains("BigCard"), mover, waiter);
         Play.For(0.2f, mover, waiter);
         Assert.NotEqual("PlayerTurn", mover.Manager.GameState.ToString());
