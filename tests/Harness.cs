@@ -92,19 +92,21 @@ static class Play
         while (!(clients.All(c => c.Idle) && done()))
         {
             if (clock.Elapsed.TotalSeconds > 30) throw new TimeoutException(string.Join("\n", clients.Select(c => c.Screen)));
-            foreach (var c in clients) c.Frame();
-            Thread.Sleep(1);
+            Step(clients);
         }
+    }
+
+    /// <summary>One frame for each player, then a moment for the network.</summary>
+    public static void Step(params Client[] clients)
+    {
+        foreach (var c in clients) c.Frame();
+        Thread.Sleep(1);
     }
 
     /// <summary>Runs the players' frames for that many seconds of game time.</summary>
     public static void For(float seconds, params Client[] clients)
     {
-        for (int i = 0; i < seconds / 0.05f; i++)
-        {
-            foreach (var c in clients) c.Frame();
-            Thread.Sleep(1);
-        }
+        for (int i = 0; i < seconds / 0.05f; i++) Step(clients);
     }
 
     /// <summary>Ann plays first and waits alone; Ben's Play brings both to the game room's draft.</summary>

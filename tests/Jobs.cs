@@ -144,9 +144,7 @@ public class Jobs
         bool moverSaw = false, waiterSaw = false;
         for (int i = 0; i < 300 && !(moverSaw && waiterSaw); i++)
         {
-            mover.Frame();
-            waiter.Frame();
-            Thread.Sleep(2);
+            Play.Step(mover, waiter);
             moverSaw |= mover.Screen.Contains("TargetingLine: LowerHand3 -> LowerSlot1");
             waiterSaw |= waiter.Screen.Contains("TargetingLine: UpperHand3 -> UpperSlot1");
         }
