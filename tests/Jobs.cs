@@ -141,14 +141,12 @@ public class Jobs
         using var server = new Server();
         var (mover, waiter) = Play.Started();
         mover.Do("drag LowerHand3 LowerSlot1");
-        bool moverSaw = false, waiterSaw = false;
-        for (int i = 0; i < 300 && !(moverSaw && waiterSaw); i++)
-        {
-            Play.Step(mover, waiter);
-            moverSaw |= mover.Screen.Contains("TargetingLine: LowerHand3 -> LowerSlot1");
-            waiterSaw |= waiter.Screen.Contains("TargetingLine: UpperHand3 -> UpperSlot1");
-        }
-        Assert.True(moverSaw && waiterSaw);
+        for (int i = 0; i < 300 && !mover.Screen.Contains("TargetingLine: LowerHand3 -> LowerSlot1"); i++) Play.Step(mover);
+        // Still held over the slot: the next frames stream that end point; the waiter then shows it.
+        for (int i = 0; i < 3; i++) Play.Step(mover);
+        Assert.Contains("TargetingLine: LowerHand3 -> LowerSlot1", mover.Screen);
+        for (int i = 0; i < 300 && !waiter.Screen.Contains("TargetingLine: UpperHand3 -> UpperSlot1"); i++) Play.Step(waiter);
+        Assert.Contains("TargetingLine: UpperHand3 -> UpperSlot1", waiter.Screen);
         Play.Until(() => !waiter.Screen.Contains("TargetingLine"), mover, waiter);
     }
 
