@@ -13,6 +13,7 @@ public class BigCardPanel : MonoBehaviour
         // Activate before starting the coroutine, because Unity will not start a coroutine on an
         // inactive object.
         gameObject.SetActive(true);
+        StopAllCoroutines();
         StartCoroutine(DisplayingBigCard(duration));
     }
 

@@ -68,9 +68,9 @@ public class CardDatabase
         // Starts at 1 to skip the header row.
         for (int i = 1; i < rows.Length; i++)
         {
-            // Rows with an empty first column are skipped. A completely empty row, such as one
-            // after a trailing newline, throws here.
-            if (rows[i][0] != ',')
+            // Empty rows, such as one after a trailing newline, and rows with an empty first
+            // column are skipped.
+            if (rows[i].Length > 0 && rows[i][0] != ',')
             {
                 newcards.Add(ParseCard(rows[i]));
             }

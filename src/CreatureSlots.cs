@@ -598,9 +598,9 @@ public class CreatureSlots : MonoBehaviourPun
     public void SetRenderOrder(bool renderabove)
     {
         // A later sibling renders above an earlier one. Moving this row to one past the opposing
-        // row's index puts it after that row.
+        // row's index puts it after that row; moving it to the opposing row's index puts it before.
         if (this.transform.GetSiblingIndex() < OpposingSlots.transform.GetSiblingIndex() && renderabove) this.transform.SetSiblingIndex(OpposingSlots.transform.GetSiblingIndex() + 1);
-        if (this.transform.GetSiblingIndex() > OpposingSlots.transform.GetSiblingIndex() && !renderabove) this.transform.SetSiblingIndex(OpposingSlots.transform.GetSiblingIndex() + 1);
+        if (this.transform.GetSiblingIndex() > OpposingSlots.transform.GetSiblingIndex() && !renderabove) this.transform.SetSiblingIndex(OpposingSlots.transform.GetSiblingIndex());
     }
 
     public CreatureSlots OpposingSlots

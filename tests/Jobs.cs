@@ -1,5 +1,6 @@
 // One test for each job of the game, run as its players run it: the server stand-in and two
 // players' examples, driven by typed commands and read from their screens.
+using System.Reflection;
 using Xunit;
 
 public class Jobs
@@ -235,6 +236,11 @@ public class OfflineJobs
         var card = CardDatabase.ParseCard("7,Imp,Burns.,Rare,Skill,2,x,HandCards");
         Assert.Equal((7, "Imp", "Burns.", Rarity.Rare, CardType.Skill, 2, 0, Target.HandCards), (card.ID, card.Title, card.Effect, card.Rarity, card.CardType, card.Damage, card.Health, card.Target));
         Assert.Throws<ArgumentException>(() => CardDatabase.ParseCard("7,Imp,Burns.,Epic,Skill,2,3,HandCards"));
+        var table = Path.Combine(AppContext.BaseDirectory, "Resources", "CardDatabase.csv");
+        var text = File.ReadAllText(table);
+        File.AppendAllText(table, "\n");
+        try { Assert.Equal(57, ((Cardlist)typeof(CardDatabase).GetMethod("BuildCompleteCardlist", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null)).Cards.Count); }
+        finally { File.WriteAllText(table, text); }
     }
 
     [Fact]

@@ -320,6 +320,7 @@ public class Rules
         game.SkipTurn();
         Board.Run(1.5f);
         Assert.Equal((0, 0, true, true), (game.LowerCreatureSlots.Creatures[0].ID, game.UpperCreatureSlots.Creatures[0].ID, game.MasterSelectingCards, game.OtherSelectingCards));
+        Assert.True(Screen.Render().IndexOf("LowerSlot1") < Screen.Render().IndexOf("UpperSlot1"));
         game.MasterCardSelect(false, 0);
         Commands.Add("click Pick1");
         Board.Run(1);

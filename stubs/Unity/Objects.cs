@@ -169,6 +169,8 @@ namespace UnityEngine
             return PlayerLoop.Start(this, routine);
         }
 
+        public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this);
+
         public static void print(object message) => Debug.Log(message);
 
         internal void Call(string method)
