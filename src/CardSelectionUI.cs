@@ -20,7 +20,7 @@ public class CardSelectionUI : MonoBehaviourPun
         {
             // Only the master client generates cards; the other client receives the IDs through
             // SetChosenCards.
-            photonView.RPC("GenerateRandomCards", RpcTarget.MasterClient, 0, 3);
+            photonView.RPC("GenerateRandomCards", RpcTarget.MasterClient, (int)CardType.Creature, (int)Rarity.Draft);
         }
     }
 
@@ -37,22 +37,21 @@ public class CardSelectionUI : MonoBehaviourPun
         CardType cardtype = (CardType)type;
         Rarity seed = (Rarity)rarity;
 
-        List<Card> randominitialhand2 = new List<Card>();
+        List<Card> randomcards = new List<Card>();
 
         if (cardtype == CardType.All)
         {
-            randominitialhand2 = CardDatabase.CompleteCardList.GetRandomSeededCards(3, seed);
+            randomcards = CardDatabase.CompleteCardList.GetRandomSeededCards(3, seed);
         }
         else
         {
-            randominitialhand2 = CardDatabase.CompleteCardList.GetRandomSeededCards(3, seed, cardtype);
+            randomcards = CardDatabase.CompleteCardList.GetRandomSeededCards(3, seed, cardtype);
         }
                 
         for (int i = 0; i < CardDisplays.Length; i++)
         {
-            CardDisplay show;
-            show = CardDisplays[i];
-            show.Card = randominitialhand2[i];
+            CardDisplay show = CardDisplays[i];
+            show.Card = randomcards[i];
             show.UpdateCard();
             cardids[i] = show.Card.ID;
         }
@@ -69,8 +68,7 @@ public class CardSelectionUI : MonoBehaviourPun
     {
         for (int i = 0; i < CardDisplays.Length; i++)
         {
-            CardDisplay show;
-            show = CardDisplays[i];
+            CardDisplay show = CardDisplays[i];
             // Uses the shared table instance, not a copy.
             show.Card = CardDatabase.CompleteCardList.GetCard(cardids[i]);
             show.UpdateCard();
@@ -104,8 +102,8 @@ public class CardSelectionUI : MonoBehaviourPun
     public void ProgressDraft()
     {
         DraftProgress++;
-        // Ten picks make five rounds of two. The rounds starting at 2 and 4 use type 0 like the
-        // first round; those starting at 6 and 8 use type 1.
+        // Ten picks make five rounds of two. The rounds starting at 2 and 4 offer creatures like the
+        // first round; those starting at 6 and 8 offer skills.
         if (DraftProgress == 10)
         {
             CloseUI();
@@ -117,11 +115,11 @@ public class CardSelectionUI : MonoBehaviourPun
         {
             if (DraftProgress < 6 && GameManager.Instance.MyTurn)
             {
-                photonView.RPC("GenerateRandomCards", RpcTarget.MasterClient, 0, 3);
+                photonView.RPC("GenerateRandomCards", RpcTarget.MasterClient, (int)CardType.Creature, (int)Rarity.Draft);
             }
             else if (GameManager.Instance.MyTurn)
             {
-                photonView.RPC("GenerateRandomCards", RpcTarget.MasterClient, 1, 3);
+                photonView.RPC("GenerateRandomCards", RpcTarget.MasterClient, (int)CardType.Skill, (int)Rarity.Draft);
             }
             // Progress is even here, so the label is a whole number; progress 4 gives "Draft Round
             // 3".

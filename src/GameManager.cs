@@ -376,7 +376,7 @@ public class GameManager : MonoBehaviourPunCallbacks, IPunObservable
         ChangeActionTexts("Waiting for card selection");
         if(PhotonNetwork.IsMasterClient && MasterSelectingCards)
         {
-            CardSelectionUI.GenerateRandomCards(2, rarity);
+            CardSelectionUI.GenerateRandomCards((int)CardType.All, rarity);
             CardSelectionUI.InitializeUI();
         }
     }
@@ -391,7 +391,7 @@ public class GameManager : MonoBehaviourPunCallbacks, IPunObservable
         ChangeActionTexts("Waiting for card selection");
         if(!PhotonNetwork.IsMasterClient && OtherSelectingCards)
         {
-            CardSelectionUI.GenerateRandomCards(2, rarity);
+            CardSelectionUI.GenerateRandomCards((int)CardType.All, rarity);
             CardSelectionUI.InitializeUI();
         }
     }
