@@ -49,8 +49,7 @@ public class CardDatabase
     {
         // The table lookup returns the shared instance, so it is copied here. An unknown id gives
         // null, and the copy constructor then throws.
-        Card cardcopy = new Card(CompleteCardList.GetCard(id));
-        return cardcopy;
+        return new Card(CompleteCardList.GetCard(id));
     }
     public static Cardlist CompleteCardList
     {
@@ -63,8 +62,8 @@ public class CardDatabase
     static Cardlist BuildCompleteCardlist()
     {
         List<Card> newcards = new List<Card>();
-        var CardDatabase = Resources.Load("CardDatabase") as TextAsset;
-        string[] rows = System.Text.RegularExpressions.Regex.Split(CardDatabase.text, "\n");
+        var databasefile = Resources.Load("CardDatabase") as TextAsset;
+        string[] rows = System.Text.RegularExpressions.Regex.Split(databasefile.text, "\n");
         // Starts at 1 to skip the header row.
         for (int i = 1; i < rows.Length; i++)
         {

@@ -224,8 +224,7 @@ public class CreatureSlots : MonoBehaviourPun
                 break;
             case 30:
                 //resurrect neighbours
-                List<int> ns = NeighbouringSlots(slot);
-                foreach (int s in ns)
+                foreach (int s in NeighbouringSlots(slot))
                 {
                     ResurrectCreature(s);
                 }
@@ -279,8 +278,7 @@ public class CreatureSlots : MonoBehaviourPun
                 break;
             case 30:
                 //resurrect neighbours
-                List<int> ns = NeighbouringSlots(slot);
-                foreach (int s in ns)
+                foreach (int s in NeighbouringSlots(slot))
                 {
                     ResurrectCreature(s);
                 }
@@ -421,8 +419,7 @@ public class CreatureSlots : MonoBehaviourPun
                 break;
             case 14:
                 //requital stone
-                List<int> nbs = NeighbouringSlots(slot);
-                foreach (int ns in nbs)
+                foreach (int ns in NeighbouringSlots(slot))
                 {
                     ReinforceCreature(ns);
                 }
@@ -494,7 +491,6 @@ public class CreatureSlots : MonoBehaviourPun
         // fields are overwritten below.
         Creature temp = new Creature(Creatures[slot]);
         Creature inverted = Creatures[slot];
-        inverted.BaseDamage = temp.BaseHealth;
         inverted.BaseDamage = temp.BaseHealth;
         inverted.CurrentHealth = temp.CurrentDamage;
         inverted.CurrentDamage = temp.CurrentHealth;

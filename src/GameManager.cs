@@ -467,20 +467,17 @@ public class GameManager : MonoBehaviourPunCallbacks, IPunObservable
     [PunRPC]
     public void AddCardToMasterDeck(int id)
     {
-        Card card = CardDatabase.GetCard(id);
-        MasterDeck.Cards.Add(card);
+        MasterDeck.Cards.Add(CardDatabase.GetCard(id));
     }
     [PunRPC]
     public void AddCardToOtherDeck(int id)
     {
-        Card card = CardDatabase.GetCard(id);
-        OtherDeck.Cards.Add(card);
+        OtherDeck.Cards.Add(CardDatabase.GetCard(id));
     }
     [PunRPC]
     public void AddCardToCurrentPlayerDeck(int id)
     {
-        Card card = CardDatabase.GetCard(id);
-        CurrentPlayerDeck.Cards.Add(card);
+        CurrentPlayerDeck.Cards.Add(CardDatabase.GetCard(id));
     }
 
     [PunRPC]
