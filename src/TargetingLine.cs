@@ -56,7 +56,7 @@ public class TargetingLine : MonoBehaviourPun, IPunObservable
         List<RaycastResult> results = new List<RaycastResult>();
         GraphicRaycaster.Raycast(PointerEventData, results);
         Card card;
-        bool noHidden = false;
+        bool foundHandCard = false;
         // Raycast results are in hit order, so the topmost card decides. A hidden card on top
         // aborts the whole start, even if a playable card lies beneath it.
         foreach (var result in results)
@@ -70,13 +70,13 @@ public class TargetingLine : MonoBehaviourPun, IPunObservable
                 card = result.gameObject.GetComponent<CardDisplay>().Card;
                 if (GameManager.Instance.LowerHand.HandCards.Contains(card))
                 {
-                    noHidden = true;
+                    foundHandCard = true;
                     TargetingCard = card;
                     break;
                 }               
             }
         }
-        if (noHidden)
+        if (foundHandCard)
         {
             // Ownership is requested before drawing so that this client becomes the writer in
             // OnPhotonSerializeView.
